@@ -2,6 +2,7 @@ using QueryInterpreter.ConcreteSimulators;
 using System.Drawing;
 using QueryInterpreter.HashCollections;
 using System.Drawing.Imaging;
+using System.IO;
 
 namespace ConreteSimulators {
 	/// <summary>
@@ -233,7 +234,7 @@ namespace ConreteSimulators {
 		public double Simulate() {
 			for (int i=0; i<1000; i++) {
 				MakeRandomMove();
-				SaveStateToBitmap("nb\\state" + i + ".png");
+				SaveStateToBitmap(Path.Combine("nb", "state" + i + ".png"));
 				if (Terminal()) break;
 			}
 			return MonteCarloGoals[0];
@@ -245,12 +246,6 @@ namespace ConreteSimulators {
 		/// </summary>
 		public override bool Terminal() {
 			if (PieceCount<4) return false;
-			// A full grid is a draw even if its last move made a line, because this check comes
-			// first.
-			if (PieceCount==81) {
-				SetGoals(0.5,0.5);
-				return true;
-			}
 			if (LastMove!=null) {
 				if (ThreeOf(0, LastMove.CurrentBoardX, LastMove.CurrentBoardY)) {
 					SetGoals(1,0);
@@ -260,6 +255,11 @@ namespace ConreteSimulators {
 					SetGoals(0,1);
 					return true;
 				}
+			}
+			// Only reached when the last move made no line, so a full grid is a draw.
+			if (PieceCount==81) {
+				SetGoals(0.5,0.5);
+				return true;
 			}
 			return false;
 		}

@@ -64,13 +64,14 @@ namespace QueryInterpreter.ConcreteSimulators
         
         /// <summary>
         /// The board values and the Point structs are copied into storage this object owns. Later
-        /// moves on either state do not affect the other. Step is not copied.
+        /// moves on either state do not affect the other. Step is copied too.
         /// </summary>
         public void Rewrite(LinesOfAction7State states)
         {
             ActivePlayerIndex = states.ActivePlayerIndex;
             IsTerminal = states.IsTerminal;
             WasCapture = states.WasCapture;
+            Step = states.Step;
             // A fresh state has no board yet. The lists are created alongside it on the assumption
             // that they are null whenever BRD is null.
             if (BRD == null)

@@ -62,13 +62,14 @@ namespace QueryInterpreter.ConcreteSimulators
         
         /// <summary>
         /// The board and piece points are copied by value, so this state and the source can change
-        /// independently afterwards. Step is not part of the copy.
+        /// independently afterwards. Step is copied too.
         /// </summary>
         public void Rewrite(LinesOfActionState states)
         {
             ActivePlayerIndex = states.ActivePlayerIndex;
             IsTerminal = states.IsTerminal;
             WasCapture = states.WasCapture;
+            Step = states.Step;
             // This assumes the lists are null exactly when BRD is null, as in a newly constructed
             // state.
             if (BRD == null)
