@@ -282,8 +282,8 @@ namespace ConreteSimulators {
 		/// </summary>
 		public void SaveStateToBitmap(string filename) {
 			Bitmap b = new Bitmap(900, 900);
-			using (Graphics g = Graphics.FromImage(b)) {
-				Pen p = new Pen(Color.Black, 3.0f);
+			using (Graphics g = Graphics.FromImage(b))
+			using (Pen p = new Pen(Color.Black, 3.0f)) {
 				g.Clear(Color.White);
 				//draw lines
 				int D = 0;
@@ -309,6 +309,7 @@ namespace ConreteSimulators {
 				}
 			}
 			b.Save(filename, ImageFormat.Png);
+			b.Dispose();
 		}
 
 		public override IGameState GetState() {

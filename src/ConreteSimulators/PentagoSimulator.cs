@@ -34,6 +34,7 @@ namespace ConreteSimulators {
 				}
 			}
 			State.ActivePlayerIndex = 0;
+			State.IsTerminal = false;
 			PlaceTurn = true;
 			PieceCount = 0;
 			return;

@@ -61,6 +61,10 @@ namespace QueryInterpreter.Tests {
 			Assert.Equal(new double[] { 1, 0 }, sim.MonteCarloGoals);
 			Assert.True(suicide.Terminal());
 			Assert.Equal(new double[] { 0, 1 }, suicide.MonteCarloGoals);
+			sim.Reset();
+			suicide.Reset();
+			Assert.False(sim.GetState().IsTerminal);
+			Assert.False(suicide.GetState().IsTerminal);
 		}
 
 		[Fact]
