@@ -286,26 +286,26 @@ namespace ConreteSimulators {
 			using (Pen p = new Pen(Color.Black, 3.0f)) {
 				g.Clear(Color.White);
 				//draw lines
-				int D = 0;
-				int F = 0;
+				int left = 0;
+				int top = 0;
 				for (int i=0; i<9; i++) {
-					F=0;
+					top=0;
 					for (int j=0; j<9; j++) {
 						if (BRD[i,j]==0) {
-							g.FillRectangle(Brushes.Yellow,D,F,99,99);
+							g.FillRectangle(Brushes.Yellow,left,top,99,99);
 						} else if (BRD[i,j]==1) {
-							g.FillRectangle(Brushes.Blue,D,F,99,99);
+							g.FillRectangle(Brushes.Blue,left,top,99,99);
 						}
-						F+=100;
+						top+=100;
 					}
-					if (D==300 || D==600) {
-						g.DrawLine(p,D,0,D,900);
-						g.DrawLine(p,0,D,900,D);
+					if (left==300 || left==600) {
+						g.DrawLine(p,left,0,left,900);
+						g.DrawLine(p,0,left,900,left);
 					} else {
-						g.DrawLine(Pens.Black,D,0,D,900);
-						g.DrawLine(Pens.Black,0,D,900,D);
+						g.DrawLine(Pens.Black,left,0,left,900);
+						g.DrawLine(Pens.Black,0,left,900,left);
 					}
-					D+=100;
+					left+=100;
 				}
 			}
 			b.Save(filename, ImageFormat.Png);
