@@ -66,12 +66,12 @@ namespace QueryInterpreter.ConcreteSimulators
         /// The board values and the Point structs are copied into storage this object owns. Later
         /// moves on either state do not affect the other. Step is copied too.
         /// </summary>
-        public void Rewrite(LinesOfAction7State states)
+        public void Rewrite(LinesOfAction7State other)
         {
-            ActivePlayerIndex = states.ActivePlayerIndex;
-            IsTerminal = states.IsTerminal;
-            WasCapture = states.WasCapture;
-            Step = states.Step;
+            ActivePlayerIndex = other.ActivePlayerIndex;
+            IsTerminal = other.IsTerminal;
+            WasCapture = other.WasCapture;
+            Step = other.Step;
             // A fresh state has no board yet. The lists are created alongside it on the assumption
             // that they are null whenever BRD is null.
             if (BRD == null)
@@ -80,13 +80,13 @@ namespace QueryInterpreter.ConcreteSimulators
                 FirstPlayerPieces = new List<Point>();
                 SecondPlayerPieces = new List<Point>();
             }
-            Array.Copy(states.BRD, BRD, states.BRD.Length);
+            Array.Copy(other.BRD, BRD, other.BRD.Length);
             
             FirstPlayerPieces.Clear();
             SecondPlayerPieces.Clear();
 
-            FirstPlayerPieces.AddRange(states.FirstPlayerPieces);
-            SecondPlayerPieces.AddRange(states.SecondPlayerPieces);
+            FirstPlayerPieces.AddRange(other.FirstPlayerPieces);
+            SecondPlayerPieces.AddRange(other.SecondPlayerPieces);
         }
 
         /// <summary>

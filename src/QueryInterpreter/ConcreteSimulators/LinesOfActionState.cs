@@ -64,12 +64,12 @@ namespace QueryInterpreter.ConcreteSimulators
         /// The board and piece points are copied by value, so this state and the source can change
         /// independently afterwards. Step is copied too.
         /// </summary>
-        public void Rewrite(LinesOfActionState states)
+        public void Rewrite(LinesOfActionState other)
         {
-            ActivePlayerIndex = states.ActivePlayerIndex;
-            IsTerminal = states.IsTerminal;
-            WasCapture = states.WasCapture;
-            Step = states.Step;
+            ActivePlayerIndex = other.ActivePlayerIndex;
+            IsTerminal = other.IsTerminal;
+            WasCapture = other.WasCapture;
+            Step = other.Step;
             // This assumes the lists are null exactly when BRD is null, as in a newly constructed
             // state.
             if (BRD == null)
@@ -78,13 +78,13 @@ namespace QueryInterpreter.ConcreteSimulators
                 FirstPlayerPieces = new List<Point>();
                 SecondPlayerPieces = new List<Point>();
             }
-            Array.Copy(states.BRD, BRD, states.BRD.Length);
+            Array.Copy(other.BRD, BRD, other.BRD.Length);
             
             FirstPlayerPieces.Clear();
             SecondPlayerPieces.Clear();
 
-            FirstPlayerPieces.AddRange(states.FirstPlayerPieces);
-            SecondPlayerPieces.AddRange(states.SecondPlayerPieces);
+            FirstPlayerPieces.AddRange(other.FirstPlayerPieces);
+            SecondPlayerPieces.AddRange(other.SecondPlayerPieces);
         }
 
         /// <summary>

@@ -27,17 +27,17 @@ namespace QueryInterpreter.ConcreteSimulators {
 			return string.Format("put {0} at ({1},{2}) on board ({3},{4})",symbol,y,x,box_y,box_x); // I messed up x and y
 		}
 
-		public void Rewrite(NbState states) {
-			this.ActivePlayerIndex = states.ActivePlayerIndex;
+		public void Rewrite(NbState other) {
+			this.ActivePlayerIndex = other.ActivePlayerIndex;
 			// LastMove is shared, not copied. NbSimulator.Synchronize re-maps it into its own
 			// AllMoves table.
-			this.LastMove = states.LastMove;
-			this.PieceCount = states.PieceCount;
-			this.IsTerminal = states.IsTerminal;
+			this.LastMove = other.LastMove;
+			this.PieceCount = other.PieceCount;
+			this.IsTerminal = other.IsTerminal;
 			if (BRD==null) BRD = new int[9,9];
 			// Copies the cells into this BRD, so the two states do not share board storage. This
 			// assumes both arrays are 9x9.
-			Array.Copy(states.BRD,this.BRD,states.BRD.Length);
+			Array.Copy(other.BRD,this.BRD,other.BRD.Length);
 		}
 	}
 

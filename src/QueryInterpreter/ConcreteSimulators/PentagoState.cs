@@ -45,13 +45,13 @@ namespace QueryInterpreter.ConcreteSimulators {
 			return "wait";
 		}
 
-		public void Rewrite(PentagoState states) {
-			this.ActivePlayerIndex = states.ActivePlayerIndex;
-			this.IsTerminal = states.IsTerminal;
-			this.PieceCount = states.PieceCount;
-			this.PlaceTurn = states.PlaceTurn;
+		public void Rewrite(PentagoState other) {
+			this.ActivePlayerIndex = other.ActivePlayerIndex;
+			this.IsTerminal = other.IsTerminal;
+			this.PieceCount = other.PieceCount;
+			this.PlaceTurn = other.PlaceTurn;
 			if (BRD==null) BRD = new int[6,6];
-			Array.Copy(states.BRD,this.BRD,states.BRD.Length);
+			Array.Copy(other.BRD,this.BRD,other.BRD.Length);
 		}
 	}
 }
